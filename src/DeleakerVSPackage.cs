@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.InteropServices;

@@ -16,7 +16,7 @@ namespace Velnofen.DeleakerVSPackage
 		/// </summary>
 		public int HitCount = 1;
 
-		public ObjectItem(AllocatedObject AllocatedObject, NativeMethods.IDeStackEntry pCaller)
+		public ObjectItem(AllocatedObject AllocatedObject, StackEntry pCaller)
 		{
 			this.AllocatedObject = AllocatedObject;
 
