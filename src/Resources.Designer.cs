@@ -87,7 +87,7 @@ namespace Velnofen.DeleakerVSPackage {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Dyamic Allocations.
+        ///   Looks up a localized string similar to Dynamic Allocations.
         /// </summary>
         internal static string ObjectsToolWindowTitle {
             get {
