@@ -117,6 +117,36 @@ namespace Velnofen.DeleakerVSPackage
         #region Overriden Package Implementation
 
         /// <summary>
+        /// Initialization of the package; this method is called right after the package is sited, so this is the place
+        /// where you can put all the initialization code that rely on services provided by VisualStudio.
+        /// </summary>
+        protected override void Initialize()
+        {
+            Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "Entering Initialize() of: {0}", this.ToString()));
+            base.Initialize();
+
+            _dte = (DTE)GetService(typeof(SDTE));
+            // Kept in a field: the debugger events stay connected only while their object is referenced.
+            _DebuggerEvents = _dte.Events.DebuggerEvents;
+            _DebuggerEvents.OnEnterRunMode += new _dispDebuggerEvents_OnEnterRunModeEventHandler(OnEnterRunMode);
+            _DebuggerEvents.OnEnterDesignMode += new _dispDebuggerEvents_OnEnterDesignModeEventHandler(OnEnterDesignMode);
+
+            // Add our command handlers for the menu (commands must exist in the .vsct file)
+            OleMenuCommandService mcs = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+            if (null != mcs)
+            {
+                mcs.AddCommand(new MenuCommand(OnMenuShowObjects, new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerObjects)));
+                mcs.AddCommand(new MenuCommand(OnMenuShowOptions, new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerOptions)));
+                mcs.AddCommand(new MenuCommand(OnMenuBuy, new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerBuy)));
+                mcs.AddCommand(new MenuCommand(OnMenuHomePage, new CommandID(GuidList.guidDeleakerCmdSet, (int)PkgCmdIDList.cmdidDeleakerHomePage)));
+            }
+
+            // Listeners to the package's PropertyChanged hear the settings page change.
+            SettingsPage Page = (SettingsPage)GetDialogPage(typeof(SettingsPage));
+            Page.PropertyChanged += OnPropertyChanged;
+        }
+
+        /// <summary>
         /// Handler for the debugger returning to design mode; only a program ending or debugging
         /// being stopped triggers collection, so breaking into the debugger never does.
         /// </summary>
