@@ -223,6 +223,7 @@ static int read_objects(Callback *cb, FILE *f, Object ***objects)
                 continue;
             }
             free(o);
+            current = NULL; /* its frames are skipped with it */
         } else if (n == 7 && !strcmp(fields[0], "frame") && current) {
             Entry *e = calloc(1, sizeof *e);
             long number_of_line = strtol(fields[5], &end, 10);

@@ -63,7 +63,7 @@ namespace Velnofen.DeleakerVSPackage.Tests
 		public void NagScreenHoldsUntilTheCountdownEndsOrALicenseIsClaimed()
 		{
 			Leaks.SetNagRandom(new FixedRandom(1));
-			string Caption = null;
+			string Caption = null, Notice = null;
 			bool ClosedEarly = true;
 			System.Windows.Forms.Timer Timer = new System.Windows.Forms.Timer { Interval = 1500 };
 			Timer.Tick += delegate
@@ -72,6 +72,7 @@ namespace Velnofen.DeleakerVSPackage.Tests
 				Form Nag = Application.OpenForms.OfType<NagScreenForm>().Single();
 				Button Continue = (Button)Nag.Controls["buttonContinue"];
 				Caption = Continue.Text + (Continue.Enabled ? "" : ", disabled");
+				Notice = Nag.Controls["label1"].Text;
 				Nag.Close();
 				ClosedEarly = !Nag.Visible;
 				((Button)Nag.Controls["buttonEnterLicense"]).PerformClick();
@@ -81,6 +82,7 @@ namespace Velnofen.DeleakerVSPackage.Tests
 			Assert.Equal(DialogResult.OK, NagScreenForm.ShowNagScreenForm());
 			Assert.Equal("Continue (5), disabled", Caption);
 			Assert.False(ClosedEarly);
+			Assert.StartsWith("This is the trial version of Deleaker.", Notice);
 
 			Timer = new System.Windows.Forms.Timer { Interval = 6500 };
 			Timer.Tick += delegate
