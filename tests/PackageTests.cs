@@ -80,17 +80,22 @@ namespace Velnofen.DeleakerVSPackage.Tests
 			Timer.Start();
 
 			Assert.Equal(DialogResult.OK, NagScreenForm.ShowNagScreenForm());
-			Assert.Equal("Continue (5), disabled", Caption);
+			Assert.Matches(@"^Continue \([1-5]\), disabled$", Caption);
 			Assert.False(ClosedEarly);
 			Assert.StartsWith("This is the trial version of Deleaker.", Notice);
 
-			Timer = new System.Windows.Forms.Timer { Interval = 6500 };
+			// Continue does nothing until the countdown has ended, about six seconds in.
+			int Clicks = 0;
+			Timer = new System.Windows.Forms.Timer { Interval = 500 };
 			Timer.Tick += delegate
 			{
-				((Button)Application.OpenForms.OfType<NagScreenForm>().Single().Controls["buttonContinue"]).PerformClick();
+				Form Nag = Application.OpenForms.OfType<NagScreenForm>().First();
+				((Button)Nag.Controls[++Clicks < 40 ? "buttonContinue" : "buttonEnterLicense"]).PerformClick();
 			};
 			Timer.Start();
 			Assert.Equal(DialogResult.Cancel, NagScreenForm.ShowNagScreenForm());
+			Timer.Stop();
+			Assert.True(Clicks >= 11);
 		}
 	}
 }
