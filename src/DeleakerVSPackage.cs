@@ -219,6 +219,8 @@ namespace Velnofen.DeleakerVSPackage
                     {
                         this.MonitoringEnabled = false;
                     }
+                    // A form shown modally is only hidden when it closes, so it is disposed here.
+                    dialog.Dispose();
 
                     // The answer is stored as the "Enabled" option so that the line below, which
                     // always re-reads that option, sees it.
