@@ -47,7 +47,7 @@ namespace Velnofen.DeleakerVSPackage
     /// </para>
     /// </remarks>
     [PackageRegistration(UseManagedResourcesOnly = true)]
-    [Guid("454df3fd-3b27-4d4f-a49d-e0f84319fc98")]
+    [Guid(GuidList.guidDeleakerPkgString)]
     [ProvideAutoLoad("{ADFC4E61-0397-11D1-9F4E-00A0C911004F}")]
     [ProvideAutoLoad("{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
 
