@@ -48,16 +48,16 @@ namespace Velnofen.DeleakerVSPackage
     /// </remarks>
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [Guid(GuidList.guidDeleakerPkgString)]
-    [ProvideAutoLoad("{ADFC4E61-0397-11D1-9F4E-00A0C911004F}")]
-    [ProvideAutoLoad("{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
+    [ProvideAutoLoad(UIContextGuids80.Debugging)]
+    [ProvideAutoLoad(UIContextGuids80.SolutionExists)]
 
     // This attribute is needed to let the shell know that this package exposes some menus.
     [ProvideMenuResource(1000, 1)]
 
     // Registers the object list tool window while debugging and when a solution is open.
     [ProvideToolWindow(typeof(ObjectsToolWindow), Style = VsDockStyle.Float, Width = 512, Height = 384, PositionX = 150, PositionY = 150)]
-    [ProvideToolWindowVisibility(typeof(ObjectsToolWindow), "{F1536EF8-92EC-443C-9ED7-FDADF150DA82}")]
-    [ProvideToolWindowVisibility(typeof(ObjectsToolWindow), "{ADFC4E61-0397-11D1-9F4E-00A0C911004F}")]
+    [ProvideToolWindowVisibility(typeof(ObjectsToolWindow), UIContextGuids80.SolutionExists)]
+    [ProvideToolWindowVisibility(typeof(ObjectsToolWindow), UIContextGuids80.Debugging)]
 
     [ProvideOptionPage(typeof(SettingsPage), "Deleaker", "Settings", 0, 0, true)]
 
