@@ -231,9 +231,8 @@ namespace Velnofen.DeleakerVSPackage
                 // what reaches the native SDK; without a dialog this is the only source of the
                 // value.
                 this.MonitoringEnabled = (bool)_Package.GetProperty("Settings", "Enabled");
-                // Passes the monitoring switch to the native SDK as option 1 before the debugged
-                // program runs.
-                NativeMethods.DeleakerSDK_EnableOption(1u, this.MonitoringEnabled);
+                // Passes the monitoring switch to the native SDK before the debugged program runs.
+                NativeMethods.DeleakerSDK_EnableOption(NativeMethods.DEF_DELEAKERSDK_OPTION_MONITORING_ENABLED, this.MonitoringEnabled);
             }
         }
 
