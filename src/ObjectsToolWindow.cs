@@ -44,7 +44,7 @@ namespace Velnofen.DeleakerVSPackage {
 		/// </summary>
 		override public System.Windows.Forms.IWin32Window Window {
 			get {
-				return (System.Windows.Forms.IWin32Window)control;
+				return control;
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace Velnofen.DeleakerVSPackage
 		new public void Close()
 		{
 			AllowClosing = true;
-			((Form)this).Close();
+			base.Close();
 		}
 
         private System.ComponentModel.IContainer components = null;

@@ -26,8 +26,8 @@ namespace Velnofen.DeleakerVSPackage
         public override int GetHashCode()
         {
             int Hash = unchecked((int)2166136261);
-            Hash = unchecked((int)((Hash * 16777619) ^ Address.GetHashCode()));
-            Hash = unchecked((int)((Hash * 16777619) ^ ModulePath.GetHashCode()));
+            Hash = unchecked((Hash * 16777619) ^ Address.GetHashCode());
+            Hash = unchecked((Hash * 16777619) ^ ModulePath.GetHashCode());
             return Hash;
         }
 
