@@ -20,7 +20,7 @@ namespace Velnofen.DeleakerVSPackage
         }
 
         /// <summary>
-        /// FNV-1a style mix of Address and ModulePath only, so frames differing just in name or
+        /// FNV-1 style mix of Address and ModulePath only, so frames differing just in name or
         /// source line share a hash; a null ModulePath throws here.
         /// </summary>
         public override int GetHashCode()
