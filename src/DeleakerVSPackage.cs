@@ -308,9 +308,7 @@ namespace Velnofen.DeleakerVSPackage
         /// </summary>
         private void OnMenuBuy(object sender, EventArgs e)
         {
-            new Process();
-            // Process.Start with a URL opens it through the shell in the default browser; the
-            // Process object created on the line above is not used.
+            // Process.Start with a URL opens it through the shell in the default browser.
             Process.Start("http://www.vendor.example/order.html");
         }
 
@@ -321,7 +319,6 @@ namespace Velnofen.DeleakerVSPackage
         /// </summary>
         private void OnMenuHomePage(object sender, EventArgs e)
         {
-            new Process();
             Process.Start("http://www.vendor.example/");
         }
         #endregion
